@@ -134,7 +134,7 @@ namespace AwesomeClip {
 
 
                 //サムネイルを生成しておく
-                if (Clipboard.ContainsImage()) {
+                if (Clipboard.GetImage() != null) {
                     Image imgFromCB = Clipboard.GetImage();
                     historyData.Thumbnail = imgFromCB;
                     if (!objectDict.ContainsKey("XML Spreadsheet") && !objectDict.ContainsKey("Art::GVML ClipFormat") && !objectDict.ContainsKey("Art::Text ClipFormat")) {
@@ -324,7 +324,7 @@ namespace AwesomeClip {
         public void deleteForSeparator(ref ContextMenuStrip menu, MainForm mainForm) {
             Int32 count = 0;
             foreach (var item in menu.Items) {
-                if (item.ToString() == "AwesomeClip.FixStripSeparator") {
+                if (item.GetType().ToString() == "AwesomeClip.FixStripSeparator") {
                     break;
                 }
                 count += 1;
@@ -459,7 +459,7 @@ namespace AwesomeClip {
             
             foreach (var tempMenu in tempList.Select((obj, index) => new { obj, index })) {
                 //追加項目
-                if (tempMenu.obj.ToString() == "System.Windows.Forms.ToolStripSeparator") {
+                if (tempMenu.obj.GetType().ToString() == "System.Windows.Forms.ToolStripSeparator") {
                     menu.Items.Insert(tempMenu.index, (ToolStripSeparator)tempMenu.obj);
                 } else {
                     menu.Items.Insert(tempMenu.index, (ToolStripMenuItem)tempMenu.obj);
