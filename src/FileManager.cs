@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -48,7 +49,8 @@ namespace AwesomeClip {
             dataFile.Close();
         }
 
-        /// Only lets simple values and generic collections of them out of the history file.
+        /// Only lets simple values, generic collections of them, this program's own entries and the
+        /// Bitmap and MemoryStream values that entries carry out of the history file.
         private sealed class HistoryBinder : SerializationBinder {
             public override Type BindToType(String assemblyName, String typeName) {
                 // Passing false returns null for an unknown type instead of throwing, so both
@@ -62,8 +64,9 @@ namespace AwesomeClip {
 
             private static bool isAllowed(Type type) {
                 // Arrays are judged by their element type, so String[] passes while an array of
-                // any other type is refused.
+                // any type refused here is refused too.
                 if(type.IsArray) return isAllowed(type.GetElementType());
+                if(type.Assembly == typeof(FileManager).Assembly || type == typeof(Bitmap) || type == typeof(MemoryStream)) return true;
                 if(type.Assembly != typeof(Object).Assembly) return false;
                 if(type.IsPrimitive || type == typeof(String) || type == typeof(Object)) return true;
                 // Only generic types from System.Collections.Generic in the core library pass, and

@@ -61,9 +61,9 @@ namespace AwesomeClip {
         }
 
         private void makePath() {
-            snippetPath = string.Format(@"{0}\snippet.bin", settingData.SettingPath);
-            historyPath = string.Format(@"{0}\history.bin", settingData.SettingPath);
-            macroPath = string.Format(@"{0}\macro.bin", settingData.SettingPath);
+            snippetPath = Path.Combine(settingData.SettingPath, "snippet.bin");
+            historyPath = Path.Combine(settingData.SettingPath, "history.bin");
+            macroPath = Path.Combine(settingData.SettingPath, "macro.bin");
         }
 
         public void DuplicateDelete(string text){
@@ -238,7 +238,7 @@ namespace AwesomeClip {
             settingData = mainform.settingData;
             makePath();
             snippetStore();
-            historyStore();
+            historySave(historyPath);
             macroStore();
         }
 

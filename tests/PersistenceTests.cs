@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace AwesomeClip.Tests {
+    public class PersistenceTests {
+        [Fact]
+        public void SavedEntriesComeBackInANewManager() {
+            using (MainForm form = MainFormTests.NewForm()) {
+                HistoryManager first = form.historyManager;
+                first.HistoryAdd(MainFormTests.Text("saved text"));
+                Bitmap bitmap = new Bitmap(4, 3);
+                HistoryData image = new HistoryData("text", "図形/画像", new Dictionary<string, object> { { "Bitmap", bitmap }, { "PNG", new MemoryStream(new byte[] { 1, 2, 3 }) } });
+                image.Thumbnail = bitmap;
+                first.HistoryAdd(image);
+                FolderData folder = new FolderData();
+                folder.Label = "work";
+                folder.Items.Add(MainFormTests.Text("in folder"));
+                first.AddFolder(folder);
+                MacroData macro = new MacroData();
+                macro.Label = "hello";
+                macro.Keys = "hello{ENTER}";
+                first.macroList.Add(macro);
+                first.allStore();
+
+                HistoryManager second = new HistoryManager(form);
+                Assert.Equal(new[] { "図形/画像", "saved text" }, second.historyList.Select(h => ((HistoryData)h).Label));
+                HistoryData imageBack = second.getObjectByIndex(0);
+                Assert.Equal(new Size(4, 3), imageBack.Thumbnail.Size);
+                Assert.Equal(new byte[] { 1, 2, 3 }, ((MemoryStream)imageBack.Object["PNG"]).ToArray());
+                Assert.Equal("in folder", ((HistoryData)second.getFolderByIndex(0).Items[0]).Label);
+                Assert.Equal("hello{ENTER}", second.getMacroByIndex(0).Keys);
+                Assert.True(File.Exists(Path.Combine(form.settingData.SettingPath, "history.bin")));
+            }
+        }
+
+        [Fact]
+        public void FileNamingAnotherTypeReadsAsEmptyList() {
+            string path = Path.GetTempFileName();
+            FileManager.setHistoryToFile(new List<object> { MainFormTests.Text("kept out"), new Point(1, 2) }, path);
+            Assert.Empty((List<object>)FileManager.getHistoryFromFile(path));
+        }
+    }
+}
