@@ -6,6 +6,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using Microsoft.VisualBasic;
 
 namespace AwesomeClip {
     /// <summary>
@@ -53,6 +54,7 @@ namespace AwesomeClip {
 
         //右クリックで履歴、左クリックで定型文のメニューを作り直して表示
         private void notifyIcon_MouseClick(object sender, MouseEventArgs e) {
+            menu.Close();
             if (e.Button == MouseButtons.Right) {
                 historyManager.makeList(ref menu, this);
             } else if (e.Button == MouseButtons.Left) {
@@ -104,16 +106,80 @@ namespace AwesomeClip {
             return true;
         }
 
+        //履歴の全形式をクリップボードへ戻して貼り付ける
         public void pasteAction(HistoryData historyData) {
+            DataObject dataObject = new DataObject();
+            foreach (var data in historyData.Object) {
+                dataObject.SetData(data.Key, data.Value);
+            }
+            Clipboard.SetDataObject(dataObject, true);
+            SendKeys.SendWait("^v");
         }
 
+        //履歴・定型文は貼り付け、操作記録はキー操作を再生
         public void textClick(object sender, EventArgs e) {
+            TextMenuItem item = (TextMenuItem)sender;
+            if (item.TargetSource == "macro") {
+                SendKeys.SendWait(historyManager.getMacroByIndex(item.TargetIndex).Keys);
+            } else {
+                pasteAction(historyManager.getObjectByIndex(item));
+            }
         }
 
+        //右クリック：履歴は定型文登録、定型文は編集、操作記録は削除
         public void MenuItem_MouseDown(object sender, MouseEventArgs e) {
+            if (e.Button != MouseButtons.Right) {
+                return;
+            }
+            TextMenuItem item = (TextMenuItem)sender;
+            if (item.TargetSource == "macro") {
+                DialogResult result = MessageBox.Show(
+                    "操作記録を削除しますか？",
+                    "",
+                    MessageBoxButtons.YesNo,
+                    MessageBoxIcon.Exclamation,
+                    MessageBoxDefaultButton.Button2);
+                if (result == DialogResult.Yes) {
+                    historyManager.DeleteMacro(item.TargetIndex);
+                }
+                return;
+            }
+            SnippetEdit snippetEdit = new SnippetEdit();
+            snippetEdit.Owner = this;
+            snippetEdit.TargetIndex = item.TargetIndex;
+            if (item.TargetSource == "") {
+                snippetEdit.Mode = "";
+                snippetEdit.StoreData = historyManager.getObjectByIndex(item).Clone();
+            } else {
+                snippetEdit.Mode = "edit";
+                snippetEdit.StoreData = historyManager.getObjectByIndex(item);
+                snippetEdit.TargetFolderIndex = item.TargetFolderIndex;
+            }
+            snippetEdit.Show();
         }
 
+        //右クリック：フォルダ名の変更、空にすると削除
         public void FolderItem_MouseDown(object sender, MouseEventArgs e) {
+            if (e.Button != MouseButtons.Right) {
+                return;
+            }
+            TextMenuItem item = (TextMenuItem)sender;
+            FolderData folderData = historyManager.getFolderByIndex(item.TargetIndex);
+            string folderName = Interaction.InputBox("フォルダ名（空にすると削除）", "フォルダ編集", folderData.Label);
+            if (folderName == "") {
+                DialogResult result = MessageBox.Show(
+                    "フォルダを削除しますか？",
+                    "",
+                    MessageBoxButtons.YesNo,
+                    MessageBoxIcon.Exclamation,
+                    MessageBoxDefaultButton.Button2);
+                if (result == DialogResult.Yes) {
+                    historyManager.DeleteFolder(item.TargetIndex);
+                }
+            } else if (folderName != folderData.Label) {
+                folderData.Label = folderName;
+                historyManager.UpdateFolder();
+            }
         }
 
         public void SearchClearItem(object sender, EventArgs e) {
