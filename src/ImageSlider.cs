@@ -215,7 +215,7 @@ namespace AwesomeClip
                 HistoryData hisData = (HistoryData)obj.obj;
                 if (mainForm.isShowObject(hisData))
                 {
-                    hisData.Label = folderTitle + "/" + history.labelTrim(hisData.Label);
+                    hisData.TempLabel = folderTitle + "/" + history.labelTrim(hisData.Label);
                     hisData.Target = "snippet";
                     tempList.Add(hisData);
                 }
@@ -334,7 +334,7 @@ namespace AwesomeClip
                         label2.BackColor = Color.Black;
                         label2.ForeColor = Color.White;
                         label2.Padding = new Padding(4);
-                        label2.Text = hisData.Label;
+                        label2.Text = hisData.TempLabel;
                         setFolderLetterPos(ref label2, obj.index);
                         sliderPanel.Controls.Add(label2);
                     }

@@ -24,6 +24,9 @@ namespace AwesomeClip {
         //前回見たクリップボードの内容
         private string clipboardSign;
 
+        //検索語（空なら検索なし）
+        private string searchWord = "";
+
         public MainForm() {
             settingData = loadSettingData();
             Directory.CreateDirectory(settingData.SettingPath);
@@ -95,15 +98,16 @@ namespace AwesomeClip {
         }
 
         public bool isSearching() {
-            return false;
+            return searchWord != "";
         }
 
         public string getFilterTitle() {
-            return "";
+            return isSearching() ? "検索: " + searchWord : "";
         }
 
+        //検索中はラベルか本文に検索語を含むものだけ表示
         public bool isShowObject(HistoryData historyData) {
-            return true;
+            return historyData.Label.Contains(searchWord) || historyData.Text.Contains(searchWord);
         }
 
         //履歴の全形式をクリップボードへ戻して貼り付ける
@@ -183,6 +187,17 @@ namespace AwesomeClip {
         }
 
         public void SearchClearItem(object sender, EventArgs e) {
+            searchWord = "";
+        }
+
+        private void searchItem_Click(object sender, EventArgs e) {
+            searchWord = Interaction.InputBox("検索する文字を入力してください", "検索", searchWord);
+        }
+
+        private void sliderItem_Click(object sender, EventArgs e) {
+            ImageSlider imageSlider = new ImageSlider();
+            imageSlider.Owner = this;
+            imageSlider.Show();
         }
 
         //終了（すべて保存してから）
@@ -207,6 +222,8 @@ namespace AwesomeClip {
             // menu
             //
             this.menu.Items.Add(new FixStripSeparator());
+            this.menu.Items.Add("検索", null, new EventHandler(this.searchItem_Click));
+            this.menu.Items.Add("スライダー表示", null, new EventHandler(this.sliderItem_Click));
             this.menu.Items.Add("終了", null, new EventHandler(this.exitItem_Click));
             //
             // notifyIcon
