@@ -137,13 +137,7 @@ namespace AwesomeClip {
             }
             TextMenuItem item = (TextMenuItem)sender;
             if (item.TargetSource == "macro") {
-                DialogResult result = MessageBox.Show(
-                    "操作記録を削除しますか？",
-                    "",
-                    MessageBoxButtons.YesNo,
-                    MessageBoxIcon.Exclamation,
-                    MessageBoxDefaultButton.Button2);
-                if (result == DialogResult.Yes) {
+                if (confirm("操作記録を削除しますか？")) {
                     historyManager.DeleteMacro(item.TargetIndex);
                 }
                 return;
@@ -171,13 +165,7 @@ namespace AwesomeClip {
             FolderData folderData = historyManager.getFolderByIndex(item.TargetIndex);
             string folderName = Interaction.InputBox("フォルダ名（空にすると削除）", "フォルダ編集", folderData.Label);
             if (folderName == "") {
-                DialogResult result = MessageBox.Show(
-                    "フォルダを削除しますか？",
-                    "",
-                    MessageBoxButtons.YesNo,
-                    MessageBoxIcon.Exclamation,
-                    MessageBoxDefaultButton.Button2);
-                if (result == DialogResult.Yes) {
+                if (confirm("フォルダを削除しますか？")) {
                     historyManager.DeleteFolder(item.TargetIndex);
                 }
             } else if (folderName != folderData.Label) {
@@ -198,6 +186,52 @@ namespace AwesomeClip {
             ImageSlider imageSlider = new ImageSlider();
             imageSlider.Owner = this;
             imageSlider.Show();
+        }
+
+        //はい／いいえで確認（既定はいいえ）
+        private bool confirm(string message) {
+            DialogResult result = MessageBox.Show(
+                message,
+                "",
+                MessageBoxButtons.YesNo,
+                MessageBoxIcon.Exclamation,
+                MessageBoxDefaultButton.Button2);
+            return result == DialogResult.Yes;
+        }
+
+        //ファイルを選ばせてから読み書きする
+        private void fileAction(FileDialog dialog, Action<string> action) {
+            if (dialog.ShowDialog() == DialogResult.OK) {
+                action(dialog.FileName);
+            }
+        }
+
+        private void snippetImportItem_Click(object sender, EventArgs e) {
+            fileAction(new OpenFileDialog(), historyManager.snipperImport);
+        }
+
+        private void snippetExportItem_Click(object sender, EventArgs e) {
+            fileAction(new SaveFileDialog(), historyManager.snippetSave);
+        }
+
+        private void macroImportItem_Click(object sender, EventArgs e) {
+            fileAction(new OpenFileDialog(), historyManager.macroImport);
+        }
+
+        private void macroExportItem_Click(object sender, EventArgs e) {
+            fileAction(new SaveFileDialog(), historyManager.macroSave);
+        }
+
+        private void historyClearItem_Click(object sender, EventArgs e) {
+            if (confirm("履歴をクリアしますか？")) {
+                historyManager.Clear();
+            }
+        }
+
+        private void snippetClearItem_Click(object sender, EventArgs e) {
+            if (confirm("定型文をクリアしますか？")) {
+                historyManager.SnippetClear();
+            }
         }
 
         //終了（すべて保存してから）
@@ -224,6 +258,12 @@ namespace AwesomeClip {
             this.menu.Items.Add(new FixStripSeparator());
             this.menu.Items.Add("検索", null, new EventHandler(this.searchItem_Click));
             this.menu.Items.Add("スライダー表示", null, new EventHandler(this.sliderItem_Click));
+            this.menu.Items.Add("定型文インポート", null, new EventHandler(this.snippetImportItem_Click));
+            this.menu.Items.Add("定型文エクスポート", null, new EventHandler(this.snippetExportItem_Click));
+            this.menu.Items.Add("操作記録インポート", null, new EventHandler(this.macroImportItem_Click));
+            this.menu.Items.Add("操作記録エクスポート", null, new EventHandler(this.macroExportItem_Click));
+            this.menu.Items.Add("履歴クリア", null, new EventHandler(this.historyClearItem_Click));
+            this.menu.Items.Add("定型文クリア", null, new EventHandler(this.snippetClearItem_Click));
             this.menu.Items.Add("終了", null, new EventHandler(this.exitItem_Click));
             //
             // notifyIcon

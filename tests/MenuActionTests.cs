@@ -83,6 +83,42 @@ namespace AwesomeClip.Tests {
         }
 
         [Fact]
+        public void MacroIsListedAndDeletedAfterYes() {
+            using (MainForm form = MainFormTests.NewForm()) {
+                form.historyManager.macroList.Add(PersistenceTests.Macro());
+                form.historyManager.makeList(ref form.menu, form);
+                ToolStripMenuItem macros = form.menu.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "操作記録");
+                TextMenuItem item = Item(macros.DropDownItems, "hello");
+
+                Answer(Reply("", DialogResult.No));
+                form.MenuItem_MouseDown(item, rightClick);
+                Assert.Single(form.historyManager.macroList);
+                Answer(Reply("", DialogResult.Yes));
+                form.MenuItem_MouseDown(item, rightClick);
+                Assert.Empty(form.historyManager.macroList);
+            }
+        }
+
+        [Fact]
+        public void ClearItemsEmptyHistoryAndSnippetsAfterYes() {
+            using (MainForm form = MainFormTests.NewForm()) {
+                form.historyManager.HistoryAdd(MainFormTests.Text("gone"));
+                form.historyManager.AddSnippet(MainFormTests.Text("gone too"), -1);
+                Answer(Reply("", DialogResult.No));
+                SearchSliderTests.Click(form, "履歴クリア");
+                Assert.Single(form.historyManager.historyList);
+
+                Answer(Reply("", DialogResult.Yes));
+                SearchSliderTests.Click(form, "履歴クリア");
+                Answer(Reply("", DialogResult.Yes));
+                SearchSliderTests.Click(form, "定型文クリア");
+                form.historyManager.makeList(ref form.menu, form);
+                Assert.Equal("履歴なし", form.menu.Items[0].Text);
+                Assert.Empty(form.historyManager.snippetList);
+            }
+        }
+
+        [Fact]
         public void FolderIsRenamedAndDeletedFromItsMenuItem() {
             using (MainForm form = MainFormTests.NewForm()) {
                 FolderData folder = new FolderData();

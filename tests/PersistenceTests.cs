@@ -6,6 +6,13 @@ using Xunit;
 
 namespace AwesomeClip.Tests {
     public class PersistenceTests {
+        internal static MacroData Macro() {
+            MacroData macro = new MacroData();
+            macro.Label = "hello";
+            macro.Keys = "hello{ENTER}";
+            return macro;
+        }
+
         [Fact]
         public void SavedEntriesComeBackInANewManager() {
             using (MainForm form = MainFormTests.NewForm()) {
@@ -19,10 +26,7 @@ namespace AwesomeClip.Tests {
                 folder.Label = "work";
                 folder.Items.Add(MainFormTests.Text("in folder"));
                 first.AddFolder(folder);
-                MacroData macro = new MacroData();
-                macro.Label = "hello";
-                macro.Keys = "hello{ENTER}";
-                first.macroList.Add(macro);
+                first.macroList.Add(Macro());
                 first.allStore();
 
                 HistoryManager second = new HistoryManager(form);
@@ -33,6 +37,30 @@ namespace AwesomeClip.Tests {
                 Assert.Equal("in folder", ((HistoryData)second.getFolderByIndex(0).Items[0]).Label);
                 Assert.Equal("hello{ENTER}", second.getMacroByIndex(0).Keys);
                 Assert.True(File.Exists(Path.Combine(form.settingData.SettingPath, "history.bin")));
+            }
+        }
+
+        [Fact]
+        public void ExportedSnippetsAndMacrosImportWhole() {
+            using (MainForm form = MainFormTests.NewForm())
+            using (MainForm other = MainFormTests.NewForm()) {
+                FolderData folder = new FolderData();
+                folder.Label = "work";
+                folder.Items.Add(MainFormTests.Text("in folder"));
+                form.historyManager.AddFolder(folder);
+                form.historyManager.AddSnippet(MainFormTests.Text("top"), -1);
+                form.historyManager.macroList.Add(Macro());
+                string snippetFile = Path.Combine(form.settingData.SettingPath, "exported-snippets");
+                string macroFile = Path.Combine(form.settingData.SettingPath, "exported-macros");
+                form.historyManager.snippetSave(snippetFile);
+                form.historyManager.macroSave(macroFile);
+
+                other.historyManager.snipperImport(snippetFile);
+                other.historyManager.macroImport(macroFile);
+                HistoryManager restarted = new HistoryManager(other);
+                Assert.Equal("in folder", ((HistoryData)restarted.getFolderByIndex(0).Items[0]).Label);
+                Assert.Equal("top", ((HistoryData)restarted.snippetList[1]).Label);
+                Assert.Equal("hello{ENTER}", restarted.getMacroByIndex(0).Keys);
             }
         }
 

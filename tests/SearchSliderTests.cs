@@ -6,7 +6,7 @@ using Xunit;
 
 namespace AwesomeClip.Tests {
     public class SearchSliderTests {
-        static void Click(MainForm form, string text) {
+        internal static void Click(MainForm form, string text) {
             form.menu.Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
         }
 
