@@ -92,9 +92,9 @@ namespace AwesomeClip {
         this.buttonStore.Text = "修正";
       }
 
-      // Item 0 is the top level, so -1 selects item 0 and each folder item sits one position
-      // higher.
-      int targetIndex = this.TargetFolderIndex + 1;
+      // Each item's key is the folder's index in the snippet list (-1 for the top level), so the
+      // item whose key matches is selected.
+      int targetIndex = this.comboBoxFolder.Items.Cast<KeyValueObject>().ToList().FindIndex(item => item.Key == this.TargetFolderIndex);
       this.comboBoxFolder.SelectedIndex = targetIndex;
 
       this.Focus();
@@ -146,8 +146,8 @@ namespace AwesomeClip {
         folderData.Label = folderName;
         folderIndex = historyManager.AddFolder(folderData);
       } else {
-        // Reverses the +1 used when loading, so item 0 gives -1 (top level).
-        folderIndex = this.comboBoxFolder.SelectedIndex - 1;
+        // The key is the folder's index in the snippet list, and -1 for the top level.
+        folderIndex = ((KeyValueObject)this.comboBoxFolder.SelectedItem).Key;
       }
 
       if (_storeData.Kind == "text") {
