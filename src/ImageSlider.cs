@@ -276,7 +276,11 @@ namespace AwesomeClip
             // Rebuilding always selects the first entry, so only the first box gets a border.
             selectedIndex = 0;
             this.SuspendLayout();
+            // The removed boxes and labels are disposed, so their handles do not pile up with
+            // each rebuild. Thumbnails stay, since a PictureBox does not dispose its Image.
+            List<Control> oldControls = sliderPanel.Controls.Cast<Control>().ToList();
             sliderPanel.Controls.Clear();
+            oldControls.ForEach(control => control.Dispose());
 
             MainForm mainForm = (MainForm)Owner;
             SettingData settingData = mainForm.getSettingData();
@@ -513,6 +517,7 @@ namespace AwesomeClip
             switch (e.KeyCode)
             {
                 case Keys.Up:
+                    e.IsInputKey = true;
                     if (!horizontal) sliderMovePos(false);
                     break;
                 case Keys.Left:

@@ -71,7 +71,9 @@ namespace AwesomeClip.Tests {
                     Press(slider, Keys.Return);
                     Assert.Equal("apple pie", Clipboard.GetText());
 
+                    Control[] replaced = slider.Controls.OfType<Panel>().Single().Controls.Cast<Control>().ToArray();
                     slider.ModeChange(false);
+                    Assert.All(replaced, control => Assert.True(control.IsDisposed));
                     Press(slider, Keys.Return);
                     List<object> shown = (List<object>)typeof(ImageSlider).GetField("targetList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(slider);
                     Assert.IsType<ReturnObject>(shown[0]);
