@@ -160,7 +160,7 @@ namespace AwesomeClip {
             if (historyMax > historyList.Count) {
                 historyList.Insert(0, historyData);
             } else {
-                historyList.RemoveAt(historyList.Count - 1);
+                historyList.RemoveRange(historyMax - 1, historyList.Count - historyMax + 1);
                 historyList.Insert(0, historyData);
             }
             historyStore();
