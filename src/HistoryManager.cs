@@ -102,8 +102,7 @@ namespace AwesomeClip {
                     if (targetData != null) {
                         if (targetFormat == "HTML Format") {
                             byte[] binary = ((MemoryStream)data.GetData("Html Format")).ToArray();
-                            string hoge = Encoding.UTF8.GetString(binary);
-                            objectDict.Add(targetFormat, hoge);
+                            objectDict.Add(targetFormat, Encoding.UTF8.GetString(binary));
                         } else {
                             objectDict.Add(targetFormat, targetData);
                         }
@@ -135,8 +134,7 @@ namespace AwesomeClip {
 
                 //サムネイルを生成しておく
                 if (Clipboard.GetImage() != null) {
-                    Image imgFromCB = Clipboard.GetImage();
-                    historyData.Thumbnail = imgFromCB;
+                    historyData.Thumbnail = Clipboard.GetImage();
                     if (!objectDict.ContainsKey("XML Spreadsheet") && !objectDict.ContainsKey("Art::GVML ClipFormat") && !objectDict.ContainsKey("Art::Text ClipFormat")) {
                         historyData.Label = "図形/画像";
                         foreach (var deleteText in deleteTextFormat) {

@@ -178,7 +178,6 @@ namespace AwesomeClip
             historyManager.sortSnippetList();
             foreach (var obj in historyManager.snippetList.Select((obj, index) => new { obj, index }))
             {
-                new TextMenuItem();
                 // The type test compares ToString() with the full type name, which only works
                 // while FolderData does not override ToString; the same holds for every such check
                 // in this class.

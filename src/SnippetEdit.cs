@@ -99,7 +99,7 @@ namespace AwesomeClip {
 
       this.Focus();
       this.textBoxLabel.Focus();
-      this.ActiveControl = (Control)this.textBoxLabel;
+      this.ActiveControl = this.textBoxLabel;
     }
 
     private void makeFolderComboBox() {
