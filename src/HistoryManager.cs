@@ -248,7 +248,7 @@ namespace AwesomeClip {
             FileManager.setHistoryToFile(snippetList, path);
         }
 
-        public void snipperImport(string path) {
+        public void snippetImport(string path) {
             snippetList = (List<object>)FileManager.getHistoryFromFile(path);
             snippetStore();
         }
@@ -360,9 +360,9 @@ namespace AwesomeClip {
 
             //絞り込みの場合はタイトルを表示
             if (filterTitle != "") {
-                ToolStripMenuItem sepalatorItem = new ToolStripMenuItem(filterTitle);
-                sepalatorItem.Enabled = false;
-                tempList.Add(sepalatorItem);
+                ToolStripMenuItem filterTitleItem = new ToolStripMenuItem(filterTitle);
+                filterTitleItem.Enabled = false;
+                tempList.Add(filterTitleItem);
             }
 
 

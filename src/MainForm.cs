@@ -207,7 +207,7 @@ namespace AwesomeClip {
         }
 
         private void snippetImportItem_Click(object sender, EventArgs e) {
-            fileAction(new OpenFileDialog(), historyManager.snipperImport);
+            fileAction(new OpenFileDialog(), historyManager.snippetImport);
         }
 
         private void snippetExportItem_Click(object sender, EventArgs e) {

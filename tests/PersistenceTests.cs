@@ -55,7 +55,7 @@ namespace AwesomeClip.Tests {
                 form.historyManager.snippetSave(snippetFile);
                 form.historyManager.macroSave(macroFile);
 
-                other.historyManager.snipperImport(snippetFile);
+                other.historyManager.snippetImport(snippetFile);
                 other.historyManager.macroImport(macroFile);
                 HistoryManager restarted = new HistoryManager(other);
                 Assert.Equal("in folder", ((HistoryData)restarted.getFolderByIndex(0).Items[0]).Label);
