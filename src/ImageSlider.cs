@@ -42,7 +42,7 @@ namespace AwesomeClip
             filterLabel.ForeColor = Color.White;
         }
 
-        void BtnInz()
+        void BtnInit()
         {
             ToHistoryBtn.SizeMode = PictureBoxSizeMode.Zoom;
             ToSnippetBtn.SizeMode = PictureBoxSizeMode.Zoom;
@@ -72,16 +72,16 @@ namespace AwesomeClip
 
         void BtnAdjustVertical(int top, int margin)
         {
-            const int w4 = 99;
-            const int h4 = 22;
-            ToHistoryBtn.Width = w4;
-            ToHistoryBtn.Height = h4;
-            ToSnippetBtn.Width = w4;
-            ToSnippetBtn.Height = h4;
+            const int buttonWidth = 99;
+            const int buttonHeight = 22;
+            ToHistoryBtn.Width = buttonWidth;
+            ToHistoryBtn.Height = buttonHeight;
+            ToSnippetBtn.Width = buttonWidth;
+            ToSnippetBtn.Height = buttonHeight;
             ToHistoryBtn.Top = top;
             // This centers both buttons and their gap within the strip width. With sliderSize 414
             // the left edge is (414 - 203) / 2 = 105.
-            ToHistoryBtn.Left = (sliderSize - (w4 * 2 + margin)) / 2;
+            ToHistoryBtn.Left = (sliderSize - (buttonWidth * 2 + margin)) / 2;
             ToSnippetBtn.Top = ToHistoryBtn.Top;
             ToSnippetBtn.Left = ToHistoryBtn.Left + ToHistoryBtn.Width + margin;
 
@@ -207,14 +207,14 @@ namespace AwesomeClip
 
         private void makeFolderItemsFlat(ref MainForm mainForm, FolderData folder, ref List<object> tempList)
         {
-            HistoryManager history = mainForm.historyManager;
+            HistoryManager historyManager = mainForm.historyManager;
             string folderTitle = folder.Label;
             foreach (var obj in folder.Items.Select((obj, index) => new { obj, index }))
             {
                 HistoryData hisData = (HistoryData)obj.obj;
                 if (mainForm.isShowObject(hisData))
                 {
-                    hisData.TempLabel = folderTitle + "/" + history.labelTrim(hisData.Label);
+                    hisData.TempLabel = folderTitle + "/" + historyManager.labelTrim(hisData.Label);
                     hisData.Target = "snippet";
                     tempList.Add(hisData);
                 }
@@ -227,7 +227,7 @@ namespace AwesomeClip
             this.SetStyle(ControlStyles.DoubleBuffer, true);
             this.SetStyle(ControlStyles.UserPaint, true);
             this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
-            BtnInz();
+            BtnInit();
 
             sliderPanel.AutoScroll = true;
             sliderPanel.PreviewKeyDown += new PreviewKeyDownEventHandler(this.sliderPanel_PreviewKeyDown);
@@ -332,14 +332,14 @@ namespace AwesomeClip
                     }
                     if (mainForm.isSearching())
                     {
-                        Label label2 = new Label();
-                        label2.Width = pictureBoxSize - 20;
-                        label2.BackColor = Color.Black;
-                        label2.ForeColor = Color.White;
-                        label2.Padding = new Padding(4);
-                        label2.Text = hisData.TempLabel;
-                        setFolderLetterPos(ref label2, obj.index);
-                        sliderPanel.Controls.Add(label2);
+                        Label captionLabel = new Label();
+                        captionLabel.Width = pictureBoxSize - 20;
+                        captionLabel.BackColor = Color.Black;
+                        captionLabel.ForeColor = Color.White;
+                        captionLabel.Padding = new Padding(4);
+                        captionLabel.Text = hisData.TempLabel;
+                        setFolderLetterPos(ref captionLabel, obj.index);
+                        sliderPanel.Controls.Add(captionLabel);
                     }
                 }
                 picBox.SizeMode = PictureBoxSizeMode.Zoom;
@@ -400,8 +400,8 @@ namespace AwesomeClip
             SettingData settingData = ((MainForm)Owner).getSettingData();
             int targetSize = 0;
             int division = 3;
-            int sliderSizeTmp = 0;
-            int taskarHeightTmp = 0;
+            int sliderWidth = 0;
+            int sliderHeight = 0;
             switch (settingData.SliderSize)
             {
                 case 0:
@@ -441,18 +441,18 @@ namespace AwesomeClip
                 case 4:
                     // The strip spans the whole working area along its edge, while its thickness
                     // comes from the full screen bounds.
-                    sliderSizeTmp = Screen.PrimaryScreen.WorkingArea.Width;
-                    taskarHeightTmp = sliderSize;
+                    sliderWidth = Screen.PrimaryScreen.WorkingArea.Width;
+                    sliderHeight = sliderSize;
                     break;
                 case 2:
                 case 3:
-                    sliderSizeTmp = sliderSize;
-                    taskarHeightTmp = Screen.PrimaryScreen.WorkingArea.Height;
+                    sliderWidth = sliderSize;
+                    sliderHeight = Screen.PrimaryScreen.WorkingArea.Height;
                     break;
             }
-            this.Size = new Size(sliderSizeTmp, taskarHeightTmp);
-            sliderPanel.Width = sliderSizeTmp;
-            sliderPanel.Height = taskarHeightTmp;
+            this.Size = new Size(sliderWidth, sliderHeight);
+            sliderPanel.Width = sliderWidth;
+            sliderPanel.Height = sliderHeight;
             this.Top = 0;
             this.Left = 0;
             // SliderPos 0 docks at the bottom and 4 centers vertically. 3 docks at the right,
@@ -488,7 +488,7 @@ namespace AwesomeClip
             }
             else
             {
-                BtnAdjustVertical(taskarHeightTmp - ToHistoryBtn.Height, 5);
+                BtnAdjustVertical(sliderHeight - ToHistoryBtn.Height, 5);
             }
         }
 
